@@ -9,10 +9,11 @@ using Object = UnityEngine.Object;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-// One test a job, played through the host's scenes from the main menu with nothing saved.
-public class JobTests
+// One test for each thing the game does, played through the host's scenes from the main menu
+// with nothing saved.
+public class GameTests
 {
-    public JobTests()
+    public GameTests()
     {
         PlayerPrefs.DeleteAll();
         Program.Load(0);
